@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class UIVictory : MonoBehaviour
+{
+    public Text score;
+    public Button btn;
+    /// <summary>
+    /// Replaces earlier listeners so one click runs only _act.
+    /// </summary>
+    public void Open(StageData data,System.Action _act) 
+    {
+        score.text = "SCORE : " + data.Score.ToString("#,##0");
+        btn.onClick.RemoveAllListeners();
+        btn.onClick.AddListener(() => 
+        {
+            _act();
+        });
+
+    }
+}
