@@ -1162,8 +1162,8 @@ public class Stage : MonoBehaviour
                         // cells are therefore shuffled too.
                         if (data.rows[i].row[j])
                         {
-                            ShuffleMonster temp = new ShuffleMonster(data.rows[i].monster[j], new Math.Intvector2(i, j));
-                            monsters.Add(temp);
+                            ShuffleMonster shufflemonster = new ShuffleMonster(data.rows[i].monster[j], new Math.Intvector2(i, j));
+                            monsters.Add(shufflemonster);
                         }
                     }
                 }
@@ -1260,6 +1260,9 @@ public class Stage : MonoBehaviour
             {
                 DownMove();
             }
+            // The snapshot for the paid undo is taken once the swipe has moved something, before
+            // any merge adds its score and gold. The saved board is still the one before the swipe.
+            if (movingflag) GetBeforeStageData.Copy(GetStageData);
             turnflag = false;
         }
 
@@ -1270,10 +1273,6 @@ public class Stage : MonoBehaviour
             // changed nothing.
             if (movingcount <= 0 && movingflag)
             {
-                // The snapshot for the paid undo is taken after the move has resolved but before
-                // TurnEnd spawns a monster and ticks the cooldowns. Undo therefore restores the
-                // board without the new spawn.
-                GetBeforeStageData.Copy(GetStageData);
                 TurnEnd();
                 movingflag = false;
             }

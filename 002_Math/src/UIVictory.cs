@@ -5,7 +5,7 @@ public class UIVictory : MonoBehaviour
     public Text score;
     public Button btn;
     /// <summary>
-    /// Replaces earlier listeners so one click runs only _act.
+    /// Replaces earlier listeners so one click runs only _act, then hides the popup.
     /// </summary>
     public void Open(StageData data,System.Action _act) 
     {
@@ -14,7 +14,8 @@ public class UIVictory : MonoBehaviour
         btn.onClick.AddListener(() => 
         {
             _act();
+            gameObject.SetActive(false);
         });
-
+        gameObject.SetActive(true);
     }
 }
