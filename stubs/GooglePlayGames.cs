@@ -12,10 +12,12 @@ namespace GooglePlayGames
     {
         public static bool DebugLogEnabled;
         public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
-        public static PlayGamesClientConfiguration configuration { get; private set; }
         readonly SortedDictionary<string, long> bestscores = new SortedDictionary<string, long>();
 
-        public static void InitializeInstance(PlayGamesClientConfiguration config) { configuration = config; }
+        /// <summary>
+        /// Nothing here depends on the configuration.
+        /// </summary>
+        public static void InitializeInstance(PlayGamesClientConfiguration config) { }
 
         public static PlayGamesPlatform Activate()
         {
@@ -41,18 +43,10 @@ namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
     {
-        public readonly bool savedgames;
-        PlayGamesClientConfiguration(bool savedgames) { this.savedgames = savedgames; }
-
         public class Builder
         {
-            bool savedgames;
-            public Builder EnableSavedGames()
-            {
-                savedgames = true;
-                return this;
-            }
-            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(savedgames); }
+            public Builder EnableSavedGames() { return this; }
+            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
         }
     }
 }

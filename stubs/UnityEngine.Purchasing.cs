@@ -27,8 +27,7 @@ namespace UnityEngine.Purchasing
     public class Product
     {
         public readonly string id;
-        public readonly ProductType type;
-        internal Product(string id, ProductType type) { this.id = id; this.type = type; }
+        internal Product(string id) { this.id = id; }
     }
 
     public class PurchaseEventArgs
@@ -48,7 +47,7 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product(id, type));
+            products.Add(new Product(id));
             return this;
         }
     }
@@ -75,7 +74,7 @@ namespace UnityEngine.Purchasing
             public void InitiatePurchase(string productId)
             {
                 var product = products.Find(p => p.id == productId);
-                if (product == null) listener.OnPurchaseFailed(new Product(productId, ProductType.Consumable), PurchaseFailureReason.ProductUnavailable);
+                if (product == null) listener.OnPurchaseFailed(new Product(productId), PurchaseFailureReason.ProductUnavailable);
                 else if (!Pays) listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 else listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
