@@ -101,6 +101,7 @@ public class PlayTests : IDisposable
         screen = game.Do("press restart");
         Assert.Null(Game.Line(screen, "gameoverscore"));
         Assert.Equal(2, Game.Monsters(screen));
+        Assert.DoesNotContain("ad rewardedVideo", game.Do("press back"));
     }
 
     [Fact]

@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
+using com.spacepuppy.Collections;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: saving, the pools, moves, the end of a game, luck, the
-/// stage data, the player's prices and bonuses, and MathSystem.
+/// The rules that the jobs rest on: saving, the pools, moves, the end of a game, the sound
+/// dictionary, luck, the stage data, the player's prices and bonuses, and MathSystem.
 /// </summary>
 public class RuleTests : IDisposable
 {
@@ -24,6 +28,7 @@ public class RuleTests : IDisposable
         Data.rankstagedata.lastturn = 17;
         Game.Save(Data.normalstagedata, "3 . R");
         Assert.StartsWith(System.IO.Path.GetTempPath(), DataSaveClass.GetDataPath("data"));
+        Assert.DoesNotContain(nameof(PlayerData), File.ReadAllText(DataSaveClass.GetDataPath("data"), Encoding.Latin1));
 
         DataSaveClass.dataclass = new PlayerData();
         DataSaveClass.LoadData();
@@ -50,15 +55,28 @@ public class RuleTests : IDisposable
         Assert.NotSame(monster, pool.GetObj(true));
     }
 
-    [Fact]
-    public void MovesAndMergesKeepToTheCellsInPlay()
+    /// <summary>
+    /// Starts the normal stage on the board of the rows, whose # cells are out of play as a
+    /// scene's layout sets them.
+    /// </summary>
+    Stage StartOnLayout(params string[] rows)
     {
         Game.Save(Data.normalstagedata);
         game.Start();
         Stage stage = Game.Stage;
-        stage.data.rows[0].row[0] = false;
-        stage.data.rows[1].row[0] = false;
-        stage.StageInit(Game.Layout("# 0 . 0 . .", "# . . 3 . ."));
+        for (int i = 0; i < rows.Length; i++)
+        {
+            string[] cells = rows[i].Split(' ');
+            for (int j = 0; j < cells.Length; j++) stage.data.rows[i].row[j] = cells[j] != "#";
+        }
+        stage.StageInit(Game.Layout(rows));
+        return stage;
+    }
+
+    [Fact]
+    public void MovesAndMergesKeepToTheCellsInPlay()
+    {
+        StartOnLayout("# 0 . 0 . .", "# . . 3 . .");
 
         // Nothing can move up its column: the turn is handed back with no spawn.
         string screen = game.Do("ul");
@@ -87,6 +105,60 @@ public class RuleTests : IDisposable
         game.Start();
         string screen = game.Do("press change", "tap 0 0", swapwith);
         Assert.Equal(over, Game.Line(screen, "gameoverscore") != null);
+    }
+
+    /// <summary>
+    /// A monster stopped by another across a cell out of play stops on the last cell in play
+    /// before it, in each of the four directions.
+    /// </summary>
+    [Theory]
+    [InlineData("ur", "3 # . 5", 0, 2)]
+    [InlineData("dl", "5 . . . # 3", 0, 3)]
+    [InlineData("ul", "3/#/./5", 2, 0)]
+    [InlineData("dr", "5/./././#/3", 3, 0)]
+    public void BlockedMonsterStopsOnTheLastCellInPlay(string swipe, string layout, int i, int j)
+    {
+        Stage stage = StartOnLayout(layout.Split('/'));
+        game.Do(swipe);
+        Assert.Equal(5, stage.data.rows[i].monster[j].level);
+    }
+
+    [Fact]
+    public void ShuffleThatLeavesNoMergeAndNoSkillEndsTheGame()
+    {
+        Data.normalstagedata.LastDeleteSkillCount = 0;
+        Data.normalstagedata.LastChangeSkillCount = 0;
+        Data.normalstagedata.LastShufflCount = 0;
+        Data.normalstagedata.LastShuffleSkillCount = 1;
+        string outofplay = "# # # # # #";
+        StartOnLayout("1 2 3 # # #", outofplay, outofplay, outofplay, outofplay, outofplay);
+        Assert.Equal("SCORE : 0", Game.Line(game.Do("press shuffle"), "gameoverscore"));
+    }
+
+    static void Deserialize<TKey, TValue>(SerializableDictionaryBase<TKey, TValue> dictionary, TKey[] keys, TValue[] values)
+    {
+        Type type = typeof(SerializableDictionaryBase<TKey, TValue>);
+        type.GetField("_keys", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dictionary, keys);
+        type.GetField("_values", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dictionary, values);
+        ((ISerializationCallbackReceiver)dictionary).OnAfterDeserialize();
+    }
+
+    /// <summary>
+    /// A key added after the paired ones repeats the last key, as an added array slot does.
+    /// </summary>
+    [Fact]
+    public void AddedDictionaryKeyKeepsThePairedValues()
+    {
+        var sounds = new SoundManager.LocalDictionary();
+        AudioSource swap = new AudioSource(), open = new AudioSource();
+        Deserialize(sounds, new[] { SFX.Swap, SFX.OPEN, SFX.OPEN }, new[] { swap, open });
+        Assert.Same(open, sounds[SFX.OPEN]);
+        Assert.Null(sounds[SFX.CLOSE]);
+
+        var names = new SerializableDictionaryBase<string, int>();
+        Deserialize(names, new[] { "a", "a" }, new[] { 1 });
+        Assert.Equal(1, names["a"]);
+        Assert.Single(names);
     }
 
     [Fact]

@@ -21,9 +21,9 @@ namespace HUM_FileIO
             ICryptoTransform m_Ict = m_Enc.CreateEncryptor(m_Enc.Key, m_Enc.IV);
             using (Stream st = File.Create(path))
             {
-                using (new CryptoStream(st, m_Ict, CryptoStreamMode.Write))
+                using (CryptoStream cs = new CryptoStream(st, m_Ict, CryptoStreamMode.Write))
                 {
-                    m_Bin.Serialize(st, cls);
+                    m_Bin.Serialize(cs, cls);
                 }
             }
             return true;
@@ -42,9 +42,9 @@ namespace HUM_FileIO
             ICryptoTransform m_Ict = m_Enc.CreateDecryptor(m_Enc.Key, m_Enc.IV);
             using (Stream st = File.Open(Path, FileMode.Open))
             {
-                using (new CryptoStream(st, m_Ict, CryptoStreamMode.Read))
+                using (CryptoStream cs = new CryptoStream(st, m_Ict, CryptoStreamMode.Read))
                 {
-                    cls = (T)m_Bin.Deserialize(st);
+                    cls = (T)m_Bin.Deserialize(cs);
                 }
             }
             return true;

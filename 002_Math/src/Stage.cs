@@ -132,6 +132,9 @@ public class Stage : MonoBehaviour
                             check = true;
                             var monster = data.rows[y].monster[x];
                             var plusmonster = data.rows[z].monster[x];
+                            // A blocked monster stops on the last cell in play before the blocker.
+                            var frontindex = z - 1;
+                            while (!data.rows[frontindex].row[x]) frontindex--;
                             #region 배열만 정리 및 이동 시작
                             // The merge tile at z is rewritten at once, before any animation runs.
                             // A later cell in the same pass then sees the new monster at z, and
@@ -167,11 +170,11 @@ public class Stage : MonoBehaviour
                                 // exactly once, otherwise the turn never ends.
                                 movingflag = true;
                             }
-                            else if (y != z - 1)
+                            else if (y != frontindex)
                             {
                                 MovingStart();
                                 var changevec = new Math.Intvector2(y, x);
-                                var _movingvec = new Math.Intvector2(z - 1, x);
+                                var _movingvec = new Math.Intvector2(frontindex, x);
                                 data.rows[changevec.x].monster[changevec.y] = null;
                                 data.rows[_movingvec.x].monster[_movingvec.y] = monster;
                                 var dis = Mathf.Abs(_movingvec.x - changevec.x);
@@ -248,6 +251,8 @@ public class Stage : MonoBehaviour
                             check = true;
                             var monster = data.rows[y].monster[x];
                             var plusmonster = data.rows[z].monster[x];
+                            var frontindex = z + 1;
+                            while (!data.rows[frontindex].row[x]) frontindex++;
                             #region 배열만 정리 및 이동 시작
                             if (plusmonster.CanLevelUp(monster.level))
                             {
@@ -270,11 +275,11 @@ public class Stage : MonoBehaviour
                                 }));
                                 movingflag = true;
                             }
-                            else if (y != z + 1)
+                            else if (y != frontindex)
                             {
                                 MovingStart();
                                 var changevec = new Math.Intvector2(y, x);
-                                var _movingvec = new Math.Intvector2(z + 1, x);
+                                var _movingvec = new Math.Intvector2(frontindex, x);
                                 data.rows[changevec.x].monster[changevec.y] = null;
                                 data.rows[_movingvec.x].monster[_movingvec.y] = monster;
                                 var dis = Mathf.Abs(_movingvec.x - changevec.x);
@@ -349,6 +354,8 @@ public class Stage : MonoBehaviour
                             check = true;
                             var monster = data.rows[x].monster[y];
                             var plusmonster = data.rows[x].monster[z];
+                            var frontindex = z + 1;
+                            while (!data.rows[x].row[frontindex]) frontindex++;
                             #region 배열만 정리 및 이동 시작
                             if (plusmonster.CanLevelUp(monster.level))
                             {
@@ -371,11 +378,11 @@ public class Stage : MonoBehaviour
                                 }));
                                 movingflag = true;
                             }
-                            else if (y != z + 1)
+                            else if (y != frontindex)
                             {
                                 MovingStart();
                                 var changevec = new Math.Intvector2(x, y);
-                                var _movingvec = new Math.Intvector2(x, z + 1);
+                                var _movingvec = new Math.Intvector2(x, frontindex);
                                 data.rows[changevec.x].monster[changevec.y] = null;
                                 data.rows[_movingvec.x].monster[_movingvec.y] = monster;
                                 var dis = Mathf.Abs(_movingvec.y - changevec.y);
@@ -446,6 +453,8 @@ public class Stage : MonoBehaviour
                             check = true;
                             var monster = data.rows[x].monster[y];
                             var plusmonster = data.rows[x].monster[z];
+                            var frontindex = z - 1;
+                            while (!data.rows[x].row[frontindex]) frontindex--;
                             #region 배열만 정리 및 이동 시작
                             if (plusmonster.CanLevelUp(monster.level))
                             {
@@ -471,11 +480,11 @@ public class Stage : MonoBehaviour
                                 }));
                                 movingflag = true;
                             }
-                            else if (y != z - 1)
+                            else if (y != frontindex)
                             {
                                 MovingStart();
                                 var changevec = new Math.Intvector2(x, y);
-                                var _movingvec = new Math.Intvector2(x, z - 1);
+                                var _movingvec = new Math.Intvector2(x, frontindex);
                                 data.rows[changevec.x].monster[changevec.y] = null;
                                 data.rows[_movingvec.x].monster[_movingvec.y] = monster;
                                 monster.name = _movingvec.x + "_" + _movingvec.y;
@@ -853,6 +862,8 @@ public class Stage : MonoBehaviour
         GetStageData.LastDeleteSkillCount = 3;
         GetStageData.LastChangeSkillCount = 3;
         GetStageData.LastShuffleSkillCount = 3;
+        // The undo snapshot belongs to the ended game.
+        GetBeforeStageData.stagedata = null;
         //데이터 추가해주기
         SpawnMonster(GetRandomPos());
         SpawnMonster(GetRandomPos());
@@ -1037,6 +1048,10 @@ public class Stage : MonoBehaviour
         for (int i = 0; i < 6; i++)
         {
             data.rows[i].monster = new MonsterBase[6];
+            // An undo builds the board again, so the tiles of the last build go first.
+            if (data.rows[i].tiles != null)
+                foreach (GameObject oldtile in data.rows[i].tiles)
+                    if (oldtile != null) Destroy(oldtile);
             data.rows[i].tiles = new GameObject[6];
             for (int j = 0; j < 6; j++)
             {
@@ -1199,16 +1214,16 @@ public class Stage : MonoBehaviour
                 }
 
 
+                // The cooldown and charge are spent before the loss check, as the other skills
+                // do, so the used shuffle no longer counts as available.
+                GetStageData.LastShufflCount = 60 - DataSaveClass.dataclass.ShuffleUp;
+                GetStageData.LastShuffleSkillCount--;
+                ChangeSKillUI();
                 ChangeSKillState(SkillState.None);
-                // The loss check runs before the cooldown reset below, so shuffle still counts as
-                // available during this check.
                 if (CheckGameOver())
                 {
                     uigameover.OpenGameOver(ReStartGame);
                 }
-                GetStageData.LastShufflCount = 60 - DataSaveClass.dataclass.ShuffleUp;
-                GetStageData.LastShuffleSkillCount--;
-                ChangeSKillUI();
             }
         }
     }

@@ -85,7 +85,7 @@ public class MathSystem {
         string timestr = string.Empty;
         int a = (int)_sec;
         // Output is minutes, then "/", then seconds as two digits. Example: 125.4 gives "2/05".
-        timestr = HUM_StringControl.Func.PlusStrings((a / 60).ToString(), "/", (_sec % 60).ToString("00"));
+        timestr = HUM_StringControl.Func.PlusStrings((a / 60).ToString(), "/", (a % 60).ToString("00"));
         return timestr;
     }
 

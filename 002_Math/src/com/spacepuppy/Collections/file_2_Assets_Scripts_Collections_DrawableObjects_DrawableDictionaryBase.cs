@@ -198,12 +198,15 @@ namespace com.spacepuppy.Collections
                     }
                     else
                     {
-                        if (_dict.ContainsKey(_keys[i]))
+                        // A key that repeats a stored one keeps that value: an int key is added as
+                        // the number after the last stored key instead, other keys are not added.
+                        if (_dict.ContainsKey(_keys[i]) && Type.GetTypeCode(typeof(TKey)) == TypeCode.Int32)
                         {
                             _dict[(TKey)(object)(1 + (int)(object)(new System.Collections.Generic.List<TKey>(_dict.Keys)[_dict.Count - 1]))]   
                                 = default(TValue);
                         }
-                        _dict[_keys[i]] = default(TValue);
+                        else if (!_dict.ContainsKey(_keys[i]))
+                            _dict[_keys[i]] = default(TValue);
                     }
                 }
             }
