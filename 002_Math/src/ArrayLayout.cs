@@ -32,13 +32,13 @@ public class SaveArray
         /// <summary>
         /// 몬스터 칸 데이터
         /// </summary>
-        public SaveMonster[] monsters = new SaveMonster[6];
+        public SaveMonster[] monsters = new SaveMonster[ArrayLayout.count];
     }
     /// <summary>
     /// The six row slots start null, and each rowSaveData must be created before its monsters are
     /// set.
     /// </summary>
-    public rowSaveData[] rows = new rowSaveData[6];
+    public rowSaveData[] rows = new rowSaveData[ArrayLayout.count];
 }
 [System.Serializable]
 public class ArrayLayout

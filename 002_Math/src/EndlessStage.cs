@@ -23,10 +23,10 @@ public class EndlessStage : Stage
     protected override void SaveData()
     {
         SaveArray copy = new SaveArray();
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < ArrayLayout.count; i++)
         {
             copy.rows[i] = new SaveArray.rowSaveData();
-            for (int j = 0; j < 6; j++)
+            for (int j = 0; j < ArrayLayout.count; j++)
             {
                 if (data.rows[i].monster[j] == null)
                 {

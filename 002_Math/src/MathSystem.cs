@@ -52,7 +52,7 @@ public class MathSystem {
         Vector3 tempvec = new Vector3(OtherX, 0f, vec.z);
         float x = vec.x - OtherX;
 
-        tempvec.y = vec.y + x * Mathf.Tan((Mathf.PI / 180f) * angle);
+        tempvec.y = vec.y + x * Mathf.Tan(Mathf.Deg2Rad * angle);
 
         return tempvec;
     }

@@ -33,9 +33,9 @@ public class RankStage : Stage
     {
         Math.Intvector2 rankpos = null;
         SaveMonster rank = null;
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < ArrayLayout.count; i++)
         {
-            for (int j = 0; j < 6; j++)
+            for (int j = 0; j < ArrayLayout.count; j++)
             {
                 if (_data.rows[i].monsters[j] != null && _data.rows[i].monsters[j].Rank)
                 {
@@ -68,9 +68,9 @@ public class RankStage : Stage
     {
         DataSaveClass.dataclass.rankstagedata.lastturn--;
         bool clear = false;
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < ArrayLayout.count; i++)
         {
-            for (int j = 0; j < 6; j++)
+            for (int j = 0; j < ArrayLayout.count; j++)
             {
                 if (data.rows[i].monster[j] is RankMonster)
                     clear = Fight(new Math.Intvector2(i, j), (RankMonster)data.rows[i].monster[j]);
@@ -95,7 +95,7 @@ public class RankStage : Stage
         {
             int i = _rankvec.x + sides[k, 0];
             int j = _rankvec.y + sides[k, 1];
-            if (i < 0 || i >= 6 || j < 0 || j >= 6 || !data.rows[i].row[j] || data.rows[i].monster[j] == null) continue;
+            if (i < 0 || i >= ArrayLayout.count || j < 0 || j >= ArrayLayout.count || !data.rows[i].row[j] || data.rows[i].monster[j] == null) continue;
             if (enemyvec == null || data.rows[i].monster[j].GetATK() > data.rows[enemyvec.x].monster[enemyvec.y].GetATK())
                 enemyvec = new Math.Intvector2(i, j);
         }
@@ -137,10 +137,10 @@ public class RankStage : Stage
     protected override void SaveData()
     {
         SaveArray copy = new SaveArray();
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < ArrayLayout.count; i++)
         {
             copy.rows[i] = new SaveArray.rowSaveData();
-            for (int j = 0; j < 6; j++)
+            for (int j = 0; j < ArrayLayout.count; j++)
             {
                 if (data.rows[i].monster[j] != null)
                     copy.rows[i].monsters[j] = (SaveMonster)data.rows[i].monster[j];

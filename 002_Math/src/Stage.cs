@@ -119,13 +119,13 @@ public class Stage : MonoBehaviour
         // settle first. y=5 is skipped because it is already at the edge.
         for (int y = 4; y >= 0; y--)
         {
-            for (int x = 0; x < 6; x++)
+            for (int x = 0; x < ArrayLayout.count; x++)
             {
                 if (data.rows[y].row[x] && data.rows[y].monster[x] != null)
                 {
                     bool check = false;
                     #region 앞쪽 체크 안에서는 이동 합치기
-                    for (int z = y + 1; z < 6; z++)
+                    for (int z = y + 1; z < ArrayLayout.count; z++)
                     {
                         if (data.rows[z].row[x] && data.rows[z].monster[x] != null)
                         {
@@ -236,9 +236,9 @@ public class Stage : MonoBehaviour
         #region 두마리 무브 체크
         // This is the mirror of RightMove. The scan starts at y=1 because y=0 is already at the
         // edge.
-        for (int y = 1; y < 6; y++)
+        for (int y = 1; y < ArrayLayout.count; y++)
         {
-            for (int x = 0; x < 6; x++)
+            for (int x = 0; x < ArrayLayout.count; x++)
             {
                 if (data.rows[y].row[x] && data.rows[y].monster[x] != null)
                 {
@@ -298,7 +298,7 @@ public class Stage : MonoBehaviour
                     if (!check)
                     {
                         var moveindex = 0;
-                        for (int i = 0; i < 6; i++)
+                        for (int i = 0; i < ArrayLayout.count; i++)
                         {
                             if (data.rows[i].row[x])
                             {
@@ -339,9 +339,9 @@ public class Stage : MonoBehaviour
     {
         Queue<IEnumerator> tempcors = new Queue<IEnumerator>();
         #region 두마리 무브 체크
-        for (int x = 0; x < 6; x++)
+        for (int x = 0; x < ArrayLayout.count; x++)
         {
-            for (int y = 1; y < 6; y++)
+            for (int y = 1; y < ArrayLayout.count; y++)
             {
                 if (data.rows[x].row[y] && data.rows[x].monster[y] != null)
                 {
@@ -401,7 +401,7 @@ public class Stage : MonoBehaviour
                     if (!check)
                     {
                         var moveindex = 0;
-                        for (int i = 0; i < 6; i++)
+                        for (int i = 0; i < ArrayLayout.count; i++)
                         {
                             if (data.rows[x].row[i])
                             {
@@ -438,7 +438,7 @@ public class Stage : MonoBehaviour
     {
         Queue<IEnumerator> tempcors = new Queue<IEnumerator>();
         #region 두마리 무브 체크
-        for (int x = 0; x < 6; x++)
+        for (int x = 0; x < ArrayLayout.count; x++)
         {
             for (int y = 4; y >= 0; y--)
             {
@@ -446,7 +446,7 @@ public class Stage : MonoBehaviour
                 {
                     bool check = false;
                     #region 앞쪽 체크 안에서는 이동 합치기
-                    for (int z = y + 1; z < 6; z++)
+                    for (int z = y + 1; z < ArrayLayout.count; z++)
                     {
                         if (data.rows[x].row[z] && data.rows[x].monster[z] != null)
                         {
@@ -856,12 +856,12 @@ public class Stage : MonoBehaviour
         GetStageData.EarnGold = 0;
         // Cooldowns start at base values minus the bought upgrades: 40, 50 and 60 turns for
         // delete, change and shuffle.
-        GetStageData.LastDELETECount = 40 - DataSaveClass.dataclass.DeleteUp;
-        GetStageData.LastChangeCount = 50 - DataSaveClass.dataclass.ChangeUp;
-        GetStageData.LastShufflCount = 60 - DataSaveClass.dataclass.ShuffleUp;
-        GetStageData.LastDeleteSkillCount = 3;
-        GetStageData.LastChangeSkillCount = 3;
-        GetStageData.LastShuffleSkillCount = 3;
+        GetStageData.LastDELETECount = PlayerData.StartDeleteCount - DataSaveClass.dataclass.DeleteUp;
+        GetStageData.LastChangeCount = PlayerData.StartChangeCount - DataSaveClass.dataclass.ChangeUp;
+        GetStageData.LastShufflCount = PlayerData.StartShuffleCount - DataSaveClass.dataclass.ShuffleUp;
+        GetStageData.LastDeleteSkillCount = PlayerData.StartSkillCount;
+        GetStageData.LastChangeSkillCount = PlayerData.StartSkillCount;
+        GetStageData.LastShuffleSkillCount = PlayerData.StartSkillCount;
         // The undo snapshot belongs to the ended game.
         GetBeforeStageData.stagedata = null;
         //데이터 추가해주기
@@ -918,10 +918,10 @@ public class Stage : MonoBehaviour
     {
         SaveArray tempdata = new SaveArray();
         // This assumes a fixed 6x6 layout, unlike the Length-based loops elsewhere.
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < ArrayLayout.count; i++)
         {
             tempdata.rows[i] = new SaveArray.rowSaveData();
-            for (int j = 0; j < 6; j++)
+            for (int j = 0; j < ArrayLayout.count; j++)
             {
                 if (data.rows[i].monster[j] == null)
                 {
@@ -1011,11 +1011,11 @@ public class Stage : MonoBehaviour
         {
             NormalMonsterPools[i].Initial();
         }
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < ArrayLayout.count; i++)
         {
-            data.rows[i].monster = new MonsterBase[6];
-            data.rows[i].tiles = new GameObject[6];
-            for (int j = 0; j < 6; j++)
+            data.rows[i].monster = new MonsterBase[ArrayLayout.count];
+            data.rows[i].tiles = new GameObject[ArrayLayout.count];
+            for (int j = 0; j < ArrayLayout.count; j++)
             {
                 if (data.rows[i].row[j])
                 {
@@ -1045,15 +1045,15 @@ public class Stage : MonoBehaviour
         {
             NormalMonsterPools[i].Initial();
         }
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < ArrayLayout.count; i++)
         {
-            data.rows[i].monster = new MonsterBase[6];
+            data.rows[i].monster = new MonsterBase[ArrayLayout.count];
             // An undo builds the board again, so the tiles of the last build go first.
             if (data.rows[i].tiles != null)
                 foreach (GameObject oldtile in data.rows[i].tiles)
                     if (oldtile != null) Destroy(oldtile);
-            data.rows[i].tiles = new GameObject[6];
-            for (int j = 0; j < 6; j++)
+            data.rows[i].tiles = new GameObject[ArrayLayout.count];
+            for (int j = 0; j < ArrayLayout.count; j++)
             {
                 if (data.rows[i].row[j])
                 {
@@ -1110,7 +1110,7 @@ public class Stage : MonoBehaviour
                         ChangeMonsterShadow(NormalShadow);
                         // Using a skill resets its cooldown to the full upgraded value and spends
                         // one charge.
-                        GetStageData.LastDELETECount = 40 - DataSaveClass.dataclass.DeleteUp;
+                        GetStageData.LastDELETECount = PlayerData.StartDeleteCount - DataSaveClass.dataclass.DeleteUp;
                         GetStageData.LastDeleteSkillCount--;
                         ChangeSKillUI();
                         inputdatas = new Queue<InputState>();
@@ -1148,7 +1148,7 @@ public class Stage : MonoBehaviour
 
                             clickmonster = null;
                             ChangeMonsterShadow(NormalShadow);
-                            GetStageData.LastChangeCount = 50 - DataSaveClass.dataclass.ChangeUp;
+                            GetStageData.LastChangeCount = PlayerData.StartChangeCount - DataSaveClass.dataclass.ChangeUp;
                             GetStageData.LastChangeSkillCount--;
                             ChangeSKillUI();
                             inputdatas = new Queue<InputState>();
@@ -1184,7 +1184,7 @@ public class Stage : MonoBehaviour
                 }
                 ControlObject.Shuffle(monsters);
 
-                bool[,] checkarray = new bool[6, 6];
+                bool[,] checkarray = new bool[ArrayLayout.count, ArrayLayout.count];
 
 
 
@@ -1216,7 +1216,7 @@ public class Stage : MonoBehaviour
 
                 // The cooldown and charge are spent before the loss check, as the other skills
                 // do, so the used shuffle no longer counts as available.
-                GetStageData.LastShufflCount = 60 - DataSaveClass.dataclass.ShuffleUp;
+                GetStageData.LastShufflCount = PlayerData.StartShuffleCount - DataSaveClass.dataclass.ShuffleUp;
                 GetStageData.LastShuffleSkillCount--;
                 ChangeSKillUI();
                 ChangeSKillState(SkillState.None);

@@ -11,13 +11,13 @@ public class StageData{
     /// <summary>
     /// Defaults for a fresh stage: counters of 40, 50 and 60, and three uses of each skill.
     /// </summary>
-    public int LastDELETECount = 40;
-    public int LastChangeCount = 50;
-    public int LastShufflCount = 60;
+    public int LastDELETECount = PlayerData.StartDeleteCount;
+    public int LastChangeCount = PlayerData.StartChangeCount;
+    public int LastShufflCount = PlayerData.StartShuffleCount;
 
-    public int LastDeleteSkillCount = 3;
-    public int LastChangeSkillCount = 3;
-    public int LastShuffleSkillCount = 3;
+    public int LastDeleteSkillCount = PlayerData.StartSkillCount;
+    public int LastChangeSkillCount = PlayerData.StartSkillCount;
+    public int LastShuffleSkillCount = PlayerData.StartSkillCount;
 
     public virtual void Copy(StageData _data) {
 
