@@ -111,7 +111,7 @@ public class MonsterBase : MonoBehaviour {
         // text. The pop-in scale runs on every enable.
         if (luckflag)
         {
-            StartCoroutine(LucpAsync());
+            StartCoroutine(LuckAsync());
             luckflag = false;
         }
         else {
@@ -143,7 +143,7 @@ public class MonsterBase : MonoBehaviour {
         return (((level + 1) < 20) && (nowmonsterlevel == level) && LevelUpFlag);
     }
 
-    IEnumerator LucpAsync() {
+    IEnumerator LuckAsync() {
         float time = 0f;
         Color startcolor = new Color(0.976470566f, 0.725490212f, 0.388235331f, 1f);
         Color endcolor = new Color(0.976470566f, 0.725490212f, 0.388235331f, 0f);

@@ -141,7 +141,7 @@ public class Stage : MonoBehaviour
                             // that monster can merge again within the same swipe.
                             if (plusmonster.CanLevelUp(monster.level))
                             {
-                                var newmosnter = GetNewMonster(monster.level);
+                                var newmonster = GetNewMonster(monster.level);
                                 MovingStart();
                                 var changevec = new Math.Intvector2(y, x);
                                 var _movingvec = new Math.Intvector2(z, x);
@@ -151,7 +151,7 @@ public class Stage : MonoBehaviour
                                 // animation ends.
                                 data.rows[changevec.x].monster[changevec.y] = null;
                                 data.rows[_movingvec.x].monster[_movingvec.y] = null;
-                                data.rows[_movingvec.x].monster[_movingvec.y] = newmosnter;
+                                data.rows[_movingvec.x].monster[_movingvec.y] = newmonster;
                                 var dis = Mathf.Abs(_movingvec.x - changevec.x);
                                 // MoveAsync is queued rather than started. Starting every
                                 // coroutine only after the scan means no callback can change the
@@ -160,9 +160,9 @@ public class Stage : MonoBehaviour
                                 {
                                     monster.ByeMonster();
                                     plusmonster.ByeMonster();
-                                    SettingMonsterOnStage(_movingvec, newmosnter);
-                                    GetStageData.Score += newmosnter.GetATK();
-                                    DataSaveClass.dataclass.PlusGold(newmosnter.GetGold(), GetStageData);
+                                    SettingMonsterOnStage(_movingvec, newmonster);
+                                    GetStageData.Score += newmonster.GetATK();
+                                    DataSaveClass.dataclass.PlusGold(newmonster.GetGold(), GetStageData);
                                     MovingEnd();
                                 }));
                                 // The move count went up (MovingStart) before the coroutine was
@@ -256,21 +256,21 @@ public class Stage : MonoBehaviour
                             #region 배열만 정리 및 이동 시작
                             if (plusmonster.CanLevelUp(monster.level))
                             {
-                                var newmosnter = GetNewMonster(monster.level);
+                                var newmonster = GetNewMonster(monster.level);
                                 MovingStart();
                                 var changevec = new Math.Intvector2(y, x);
                                 var _movingvec = new Math.Intvector2(z, x);
                                 data.rows[changevec.x].monster[changevec.y] = null;
                                 data.rows[_movingvec.x].monster[_movingvec.y] = null;
-                                data.rows[_movingvec.x].monster[_movingvec.y] = newmosnter;
+                                data.rows[_movingvec.x].monster[_movingvec.y] = newmonster;
                                 var dis = Mathf.Abs(_movingvec.x - changevec.x);
                                 tempcors.Enqueue(monster.MoveAsync(dis, GetTilePos(_movingvec), () =>
                                 {
                                     monster.ByeMonster();
                                     plusmonster.ByeMonster();
-                                    SettingMonsterOnStage(_movingvec, newmosnter);
-                                    GetStageData.Score += newmosnter.GetATK();
-                                    DataSaveClass.dataclass.PlusGold(newmosnter.GetGold(), GetStageData);
+                                    SettingMonsterOnStage(_movingvec, newmonster);
+                                    GetStageData.Score += newmonster.GetATK();
+                                    DataSaveClass.dataclass.PlusGold(newmonster.GetGold(), GetStageData);
                                     MovingEnd();
                                 }));
                                 movingflag = true;
@@ -359,21 +359,21 @@ public class Stage : MonoBehaviour
                             #region 배열만 정리 및 이동 시작
                             if (plusmonster.CanLevelUp(monster.level))
                             {
-                                var newmosnter = GetNewMonster(monster.level);
+                                var newmonster = GetNewMonster(monster.level);
                                 MovingStart();
                                 var changevec = new Math.Intvector2(x, y);
                                 var _movingvec = new Math.Intvector2(x, z);
                                 data.rows[changevec.x].monster[changevec.y] = null;
                                 data.rows[_movingvec.x].monster[_movingvec.y] = null;
-                                data.rows[_movingvec.x].monster[_movingvec.y] = newmosnter;
+                                data.rows[_movingvec.x].monster[_movingvec.y] = newmonster;
                                 var dis = Mathf.Abs(_movingvec.y - changevec.y);
                                 tempcors.Enqueue(monster.MoveAsync(dis, GetTilePos(_movingvec), () =>
                                 {
                                     monster.ByeMonster();
                                     plusmonster.ByeMonster();
-                                    SettingMonsterOnStage(_movingvec, newmosnter);
-                                    GetStageData.Score += newmosnter.GetATK();
-                                    DataSaveClass.dataclass.PlusGold(newmosnter.GetGold(), GetStageData);
+                                    SettingMonsterOnStage(_movingvec, newmonster);
+                                    GetStageData.Score += newmonster.GetATK();
+                                    DataSaveClass.dataclass.PlusGold(newmonster.GetGold(), GetStageData);
                                     MovingEnd();
                                 }));
                                 movingflag = true;
@@ -458,24 +458,24 @@ public class Stage : MonoBehaviour
                             #region 배열만 정리 및 이동 시작
                             if (plusmonster.CanLevelUp(monster.level))
                             {
-                                var newmosnter = GetNewMonster(monster.level);
+                                var newmonster = GetNewMonster(monster.level);
                                 MovingStart();
                                 var changevec = new Math.Intvector2(x, y);
                                 var _movingvec = new Math.Intvector2(x, z);
                                 data.rows[changevec.x].monster[changevec.y] = null;
                                 data.rows[_movingvec.x].monster[_movingvec.y] = null;
-                                data.rows[_movingvec.x].monster[_movingvec.y] = newmosnter;
+                                data.rows[_movingvec.x].monster[_movingvec.y] = newmonster;
                                 // Naming the object after its board cell only helps debugging, and
                                 // only DownMove does it.
-                                newmosnter.name = _movingvec.x + "_" + _movingvec.y;
+                                newmonster.name = _movingvec.x + "_" + _movingvec.y;
                                 var dis = Mathf.Abs(_movingvec.y - changevec.y);
                                 tempcors.Enqueue(monster.MoveAsync(dis, GetTilePos(_movingvec), () =>
                                 {
                                     monster.ByeMonster();
                                     plusmonster.ByeMonster();
-                                    SettingMonsterOnStage(_movingvec, newmosnter);
-                                    GetStageData.Score += newmosnter.GetATK();
-                                    DataSaveClass.dataclass.PlusGold(newmosnter.GetGold(), GetStageData);
+                                    SettingMonsterOnStage(_movingvec, newmonster);
+                                    GetStageData.Score += newmonster.GetATK();
+                                    DataSaveClass.dataclass.PlusGold(newmonster.GetGold(), GetStageData);
                                     MovingEnd();
                                 }));
                                 movingflag = true;
@@ -818,16 +818,16 @@ public class Stage : MonoBehaviour
         }
         // Pool index equals monster level, so NormalMonsterPools must hold at least MaxLevel
         // entries.
-        MonsterBase newmosnter = NormalMonsterPools[_level].GetObj(false);
-        newmosnter.shadowimage.sprite = NormalShadow;
+        MonsterBase newmonster = NormalMonsterPools[_level].GetObj(false);
+        newmonster.shadowimage.sprite = NormalShadow;
         if (luckflag)
         {
-            newmosnter.luckflag = true;
+            newmonster.luckflag = true;
         }
         // The new monster is taken with GetObj(false) and only activated by SettingMonsterOnStage
         // in the merge callback.
-        newmosnter.NewMosnterOff();
-        return newmosnter;
+        newmonster.NewMosnterOff();
+        return newmonster;
     }
 
     public virtual void ReStartGame()
@@ -1081,11 +1081,11 @@ public class Stage : MonoBehaviour
 
     public class ShuffleMonster
     {
-        public MonsterBase montser;
+        public MonsterBase monster;
         public Math.Intvector2 invec;
         public ShuffleMonster(MonsterBase _monster, Math.Intvector2 _invec)
         {
-            montser = _monster;
+            monster = _monster;
             invec = _invec;
         }
     }
@@ -1188,15 +1188,15 @@ public class Stage : MonoBehaviour
 
 
 
-                int temp = 0;
+                int index = 0;
                 for (int i = 0; i < data.rows.Length; i++)
                 {
                     for (int j = 0; j < data.rows[i].monster.Length; j++)
                     {
                         if (data.rows[i].row[j])
                         {
-                            ShuffleMonster _monster = monsters[temp++];
-                            if (_monster.montser != null)
+                            ShuffleMonster _monster = monsters[index++];
+                            if (_monster.monster != null)
                             {
                                 // A monster's old cell is cleared only if nothing has been placed
                                 // there yet in this pass. This keeps a monster that was just moved
@@ -1205,7 +1205,7 @@ public class Stage : MonoBehaviour
                                 {
                                     data.rows[_monster.invec.x].monster[_monster.invec.y] = null;
                                 }
-                                SettingMonsterOnStage(new Math.Intvector2(i, j), _monster.montser);
+                                SettingMonsterOnStage(new Math.Intvector2(i, j), _monster.monster);
                                 checkarray[i, j] = true;
                             }
 
