@@ -82,11 +82,9 @@ public class MathSystem {
     }
 
     public static string GetTimeFromsecond(float _sec) {
-        string timestr = string.Empty;
-        int a = (int)_sec;
+        int seconds = (int)_sec;
         // Output is minutes, then "/", then seconds as two digits. Example: 125.4 gives "2/05".
-        timestr = HUM_StringControl.Func.PlusStrings((a / 60).ToString(), "/", (a % 60).ToString("00"));
-        return timestr;
+        return HUM_StringControl.Func.PlusStrings((seconds / 60).ToString(), "/", (seconds % 60).ToString("00"));
     }
 
     private static System.Random rng = new System.Random();
@@ -134,7 +132,7 @@ public class MathSystem {
             if (data <= list[i])
             {
                 // max is true on an exact match or when data exceeds every entry.
-                max = data < list[i] ? false : true;
+                max = data >= list[i];
                 return i;
             }
         }

@@ -98,8 +98,7 @@ public class MonsterBase : MonoBehaviour {
                 size = 100f;
                 break;
         }
-        Vector2 newVector = new Vector2(size, size);
-        return newVector;
+        return new Vector2(size, size);
     }
 
     public void NewMosnterOff() {

@@ -27,12 +27,10 @@ public class MonsterPool : MonoBehaviour {
         mon._disableAct = () =>
         {
             pools.Enqueue(mon);
-            return;
-        }; 
+        };
         ChangeUIAnimation ani = obj.GetComponent<ChangeUIAnimation>();
-        int a = mon.level;
-        ani.image.transform.localPosition = new Vector2(0f, monsterypos + (a * 0.5f));
-        ani.image.GetComponent<RectTransform>().sizeDelta = new Vector2(monsterbasesize + a, monsterbasesize + a);
+        ani.image.transform.localPosition = new Vector2(0f, monsterypos + (mon.level * 0.5f));
+        ani.image.GetComponent<RectTransform>().sizeDelta = new Vector2(monsterbasesize + mon.level, monsterbasesize + mon.level);
         pools.Enqueue(mon);
 
     }

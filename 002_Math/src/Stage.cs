@@ -716,9 +716,9 @@ public class Stage : MonoBehaviour
         // count, for example 2 charges lights 0 and 1.
         for (int i = 0; i < 3; i++)
         {
-            deleteOn[i].Setting((i < GetStageData.LastDeleteSkillCount));
-            ChangeOn[i].Setting((i < GetStageData.LastChangeSkillCount));
-            ShuffleOn[i].Setting((i < GetStageData.LastShuffleSkillCount));
+            deleteOn[i].Setting(i < GetStageData.LastDeleteSkillCount);
+            ChangeOn[i].Setting(i < GetStageData.LastChangeSkillCount);
+            ShuffleOn[i].Setting(i < GetStageData.LastShuffleSkillCount);
         }
     }
 
@@ -726,7 +726,6 @@ public class Stage : MonoBehaviour
     {
         for (int i = 0; i < data.rows.Length; i++)
         {
-            int collen = data.rows[i].row.Length;
             for (int j = 0; j < data.rows[i].row.Length; j++)
             {
                 if (data.rows[i].row[j] && data.rows[i].monster[j])
@@ -977,8 +976,7 @@ public class Stage : MonoBehaviour
             }
         }
         MathSystem.Shuffle(ref temp);
-        Math.Intvector2 output = new Math.Intvector2((int)temp[0].x, (int)temp[0].y);
-        return output;
+        return new Math.Intvector2((int)temp[0].x, (int)temp[0].y);
 
     }
 
@@ -1177,8 +1175,7 @@ public class Stage : MonoBehaviour
                         // cells are therefore shuffled too.
                         if (data.rows[i].row[j])
                         {
-                            ShuffleMonster shufflemonster = new ShuffleMonster(data.rows[i].monster[j], new Math.Intvector2(i, j));
-                            monsters.Add(shufflemonster);
+                            monsters.Add(new ShuffleMonster(data.rows[i].monster[j], new Math.Intvector2(i, j)));
                         }
                     }
                 }

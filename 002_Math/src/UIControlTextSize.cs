@@ -19,7 +19,7 @@ public class UIControlTextSize : MonoBehaviour
     {
         text.text = data;
         // Width follows the text's preferred width on axis 0, and height is kept.
-        var temp = new Vector2(LayoutUtility.GetPreferredSize(rect, (0)), rect.sizeDelta.y);
+        var temp = new Vector2(LayoutUtility.GetPreferredSize(rect, 0), rect.sizeDelta.y);
         rect.sizeDelta = temp;
         // Left-aligns the text in a box of width size. With size 200 and text width 80, x = -100 +
         // 40 = -60.

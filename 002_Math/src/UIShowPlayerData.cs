@@ -50,14 +50,11 @@ public class UIShowPlayerData : MonoBehaviour
     private void Awake()
     {
         uibestscore = GetStageData.BestScore;
-        string temp = Func.PlusStrings(new string[] { "BEST SCORE : ", uibestscore.ToString("#,##0") });
-        bestscoresize.ChangeData(temp);
+        bestscoresize.ChangeData(Func.PlusStrings(new string[] { "BEST SCORE : ", uibestscore.ToString("#,##0") }));
         uiscore = GetStageData.Score;
-        var temp2 = Func.PlusStrings(new string[] { "SCORE : ", GetStageData.Score.ToString("#,##0") });
-        scoresize.ChangeData(temp2);
+        scoresize.ChangeData(Func.PlusStrings(new string[] { "SCORE : ", GetStageData.Score.ToString("#,##0") }));
         uigold = DataSaveClass.dataclass.Gold;
-        var temp3 = Func.PlusStrings(new string[] { "GOLD : ", DataSaveClass.dataclass.Gold.ToString("#,##0") });
-        goldsize.ChangeData(temp3);
+        goldsize.ChangeData(Func.PlusStrings(new string[] { "GOLD : ", DataSaveClass.dataclass.Gold.ToString("#,##0") }));
     }
 
     private void Update()
@@ -68,22 +65,19 @@ public class UIShowPlayerData : MonoBehaviour
             // Difference since the last seen value. Gold going from 1,000 to 1,250 shows +250.
             change = GetStageData.BestScore - uibestscore;
             uibestscore = GetStageData.BestScore;
-            string temp = Func.PlusStrings(new string[] { "BEST SCORE : ", uibestscore.ToString("#,##0") });
-            bestscoresize.ChangeData(temp, change);
+            bestscoresize.ChangeData(Func.PlusStrings(new string[] { "BEST SCORE : ", uibestscore.ToString("#,##0") }), change);
         }
         if (uiscore != GetStageData.Score)
         {
             change = GetStageData.Score - uiscore;
             uiscore = GetStageData.Score;
-            string temp = Func.PlusStrings(new string[] { "SCORE : ", uiscore.ToString("#,##0") });
-            scoresize.ChangeData(temp, change);
+            scoresize.ChangeData(Func.PlusStrings(new string[] { "SCORE : ", uiscore.ToString("#,##0") }), change);
         }
         if (uigold != DataSaveClass.dataclass.Gold)
         {
             change = DataSaveClass.dataclass.Gold - uigold;
             uigold = DataSaveClass.dataclass.Gold;
-            string temp = Func.PlusStrings(new string[] { "GOLD : ", DataSaveClass.dataclass.Gold.ToString("#,##0") });
-            goldsize.ChangeData(temp, change);
+            goldsize.ChangeData(Func.PlusStrings(new string[] { "GOLD : ", DataSaveClass.dataclass.Gold.ToString("#,##0") }), change);
         }
         // Permanent DoubleGold takes priority over the ad timer, and the timer does not run down
         // while it is on.
@@ -106,6 +100,6 @@ public class UIShowPlayerData : MonoBehaviour
         }
         // Rank point and rank are redrawn every frame without a change check.
         rankpointtext.text = Func.PlusStrings(new string[] { "RANK POINT : ",DataSaveClass.dataclass.RankPoint.ToString("#,##0") });
-        ranktext.text = Func.PlusStrings(new string[] { "RANK : ",DataSaveClass.dataclass.RankStage.ToString("#,##0") }); ;
+        ranktext.text = Func.PlusStrings(new string[] { "RANK : ",DataSaveClass.dataclass.RankStage.ToString("#,##0") });
     }
 }

@@ -202,7 +202,7 @@ namespace com.spacepuppy.Collections
                         // the number after the last stored key instead, other keys are not added.
                         if (_dict.ContainsKey(_keys[i]) && Type.GetTypeCode(typeof(TKey)) == TypeCode.Int32)
                         {
-                            _dict[(TKey)(object)(1 + (int)(object)(new System.Collections.Generic.List<TKey>(_dict.Keys)[_dict.Count - 1]))]   
+                            _dict[(TKey)(object)(1 + (int)(object)(new List<TKey>(_dict.Keys)[_dict.Count - 1]))]
                                 = default(TValue);
                         }
                         else if (!_dict.ContainsKey(_keys[i]))
